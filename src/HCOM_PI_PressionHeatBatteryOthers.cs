@@ -15,6 +15,8 @@ namespace TellaDor.HUD
         [Inject]
         private IVehicleService _vehicleService;
 
+        private IHScreen _screen;
+
         private HDES_TP_PressionHeatBatteryOthers _descriptor;
         
         protected NeedleHandler _needleHandler;
@@ -50,13 +52,15 @@ namespace TellaDor.HUD
         private float _isNoFuel;
 
         /// <summary>
-        /// Initialization only completes if the vehicle info is already available; if it arrives
-        /// later through OnServiceReady, this method is not run again by the code here, so
-        /// Initialized stays false and Update does nothing.
+        /// Initialization completes once the vehicle info is available: at once if it already is,
+        /// otherwise when it arrives through OnServiceReady, with the screen and descriptor given
+        /// here. Until then Initialized stays false and Update does nothing.
         /// </summary>
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
             _descriptor = (HDES_TP_PressionHeatBatteryOthers) descriptor;
+
+            _screen = screen;
 
             if (_vehicleService.IsServiceReady)
             {
@@ -69,12 +73,12 @@ namespace TellaDor.HUD
 
             if (_userVehicleHelper != null)
             {
-                base.InitializeComponent(screen, descriptor);
-
                 _needleHandler = new NeedleHandler(5f, _telemetryService, coroutineService);
 
                 _pressionHeatBatteryOthersHandler = new PressionHeatBatteryOthersHandler(_descriptor,
                     coroutineService, _userVehicleHelper, _needleHandler);
+
+                base.InitializeComponent(screen, descriptor);
 
                 Initialized = true;
             }
@@ -86,6 +90,8 @@ namespace TellaDor.HUD
             _vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 
             _userVehicleHelper = _vehicleService.RemoteStaticInfo;
+
+            InitializeComponent(_screen, _descriptor);
         }
 
         protected override void SetInitialValues()
@@ -333,18 +339,6 @@ namespace TellaDor.HUD
 
         private void CheckBreakdowns()
         {
-            if (_telemetryService.TryGetValue(TelemetryId.EngineFailure, out float newEngineFailure))
-            {
-                if (_isEngineFailure != newEngineFailure)
-                {
-                    _isEngineFailure = newEngineFailure;
-
-                    // Evaluated with the previous overheating value, since overheating is read
-                    // afterwards in this same frame.
-                    OnEngineFailure(_isEngineFailure == 1 || _isOverheating == 1);
-                }
-            }
-
             if (_telemetryService.TryGetValue(TelemetryId.Overheating, out float newOverheating))
             {
                 if (_isOverheating != newOverheating)
@@ -352,6 +346,16 @@ namespace TellaDor.HUD
                     _isOverheating = newOverheating;
 
                     OnOverheating(_isOverheating == 1);
+                }
+            }
+
+            if (_telemetryService.TryGetValue(TelemetryId.EngineFailure, out float newEngineFailure))
+            {
+                if (_isEngineFailure != newEngineFailure)
+                {
+                    _isEngineFailure = newEngineFailure;
+
+                    OnEngineFailure(_isEngineFailure == 1 || _isOverheating == 1);
                 }
             }
 

@@ -1,0 +1,9 @@
+namespace VehicleDatabase
+{
+    /// <summary>
+    /// The vehicle's static info from the vehicle database.
+    /// </summary>
+    public class UserVehicleHelper
+    {
+    }
+}
