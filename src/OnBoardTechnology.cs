@@ -113,6 +113,8 @@ namespace TellaDor.HUD
             {
                 StopCruiserControl();
 
+                SetWarningColor(_descriptor.LimiterImage, false);
+
                 // The flag prevents starting a second blink coroutine while one is already
                 // running.
                 if (!_isPreselectedSpeedLimiter)
