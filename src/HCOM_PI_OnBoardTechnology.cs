@@ -102,7 +102,7 @@ namespace TellaDor.HUD
         
         private void OnTryingMoveFasterThanSpeedLimit(bool data)
         {
-            _onBoardTechnology.IsExceedingSpeedLimit(data);
+            _onBoardTechnology.SetExceedingSpeedLimit(data);
             
             _onBoardTechnology.SetControlDevice(IsEngineRunning, false);
         }

@@ -48,7 +48,7 @@ namespace TellaDor.HUD
         /// </summary>
         public void SetScale(AbstractHComponentDescriptor.UnitsDisplay unitsDisplay)
         {
-            _emScale = SetEmScale(unitsDisplay);
+            _emScale = GetEmScale(unitsDisplay);
         }
 
         public void SetSpeedControlDevice(SpeedControlDevice.Status currentStatus, SpeedControlDevice.Mode currentMode)
@@ -58,7 +58,7 @@ namespace TellaDor.HUD
             _currentMode = currentMode;
         }
 
-        public void IsExceedingSpeedLimit(bool value)
+        public void SetExceedingSpeedLimit(bool value)
         {
             _isExceedSpeedLimit = value;
         }
@@ -72,9 +72,9 @@ namespace TellaDor.HUD
         /// Either flag is enough to show the device; with both false everything is cleared and the
         /// set speeds are hidden.
         /// </summary>
-        public void SetControlDevice(bool isEngineRunning, bool StartPositionKey)
+        public void SetControlDevice(bool isEngineRunning, bool startPositionKey)
         {
-            if (isEngineRunning | StartPositionKey)
+            if (isEngineRunning | startPositionKey)
             {
                 // While preselected the speed digits are zeroed, which hides them, and only the
                 // icon blinks.
@@ -111,7 +111,7 @@ namespace TellaDor.HUD
         {
             if (_currentMode == SpeedControlDevice.Mode.SpeedLimiter)
             {
-                StopCruiserControl();
+                StopCruiseControl();
 
                 SetWarningColor(_descriptor.LimiterImage, false);
 
@@ -158,7 +158,7 @@ namespace TellaDor.HUD
         /// Toggles the limiter icon every blink interval, e.g. with 0.3 s it is visible 0.3 s and
         /// hidden 0.3 s. The loop ends when StopSpeedLimiter clears the flag.
         /// </summary>
-        private IEnumerator<float> PreselectSpeedLimiter(float _blinkRate)
+        private IEnumerator<float> PreselectSpeedLimiter(float blinkRate)
         {
             bool lastStatus = false;
 
@@ -174,7 +174,7 @@ namespace TellaDor.HUD
                 
                 SetActive(_descriptor.LimiterImage, lastStatus);
                 
-                yield return CoroutineUtils.WaitForSeconds(_blinkRate);
+                yield return CoroutineUtils.WaitForSeconds(blinkRate);
             }
             
             // Leaves the icon hidden when the blink ends through the flag rather than through
@@ -182,7 +182,7 @@ namespace TellaDor.HUD
             SetActive(_descriptor.LimiterImage, false);
         }
 
-        private IEnumerator<float> PreselectCruiseSpeed(float _blinkRate)
+        private IEnumerator<float> PreselectCruiseSpeed(float blinkRate)
         {
             bool lastStatus = false;
 
@@ -196,7 +196,7 @@ namespace TellaDor.HUD
                 
                 SetActive(_descriptor.CruiseControlImage, lastStatus);
                 
-                yield return CoroutineUtils.WaitForSeconds(_blinkRate);
+                yield return CoroutineUtils.WaitForSeconds(blinkRate);
             }
             
             SetActive(_descriptor.CruiseControlImage, false);
@@ -206,10 +206,10 @@ namespace TellaDor.HUD
         {
             StopSpeedLimiter();
             
-            StopCruiserControl();
+            StopCruiseControl();
         }
 
-        private void StopCruiserControl()
+        private void StopCruiseControl()
         {
             // Both coroutine fields keep their last value after stopping, so StopCoroutine may be
             // called for one that has already ended.
@@ -247,26 +247,26 @@ namespace TellaDor.HUD
         /// text must contain both "&lt;mspace=" and "em&gt;", otherwise Substring gets invalid
         /// bounds.
         /// </summary>
-        private string SetEmScale(AbstractHComponentDescriptor.UnitsDisplay unitsDisplay)
+        private string GetEmScale(AbstractHComponentDescriptor.UnitsDisplay unitsDisplay)
         {
-            string emScale = unitsDisplay.ValueText.text;
+            string valueText = unitsDisplay.ValueText.text;
 			
-            int start = emScale.IndexOf("<mspace=") + "<mspace=".Length;
+            int start = valueText.IndexOf("<mspace=") + "<mspace=".Length;
 				
-            int finish = emScale.LastIndexOf("em>");
+            int finish = valueText.LastIndexOf("em>");
 				
-            return emScale.Substring(start, finish - start);
+            return valueText.Substring(start, finish - start);
         }
         
-        public void SetWarningColor(Image sprite, bool on)
+        public void SetWarningColor(Image image, bool on)
         {
             if (on)
             {
-                sprite.color = Color.red;
+                image.color = Color.red;
             }
             else
             {
-                sprite.color = Color.white;
+                image.color = Color.white;
             }
         }
         
