@@ -116,7 +116,7 @@ namespace TellaDor.HUD
                 // A mode change alone triggers a refresh, even if the status did not change.
                 if ((int)_currentMode != newSpeedControlDeviceMode)
                 {
-                    _currentMode = (SpeedControlDevice.Mode)(int)newSpeedControlDeviceMode;
+                    _currentMode = (SpeedControlDevice.Mode)newSpeedControlDeviceMode;
                     
                     OnSpeedControlDeviceChanged();
                 }
@@ -126,7 +126,7 @@ namespace TellaDor.HUD
             {
                 if ((int)_currentStatus != newSpeedControlDeviceStatus)
                 {
-                    _currentStatus = (SpeedControlDevice.Status)(int)newSpeedControlDeviceStatus;
+                    _currentStatus = (SpeedControlDevice.Status)newSpeedControlDeviceStatus;
                     
                     OnSpeedControlDeviceChanged();
                 }
@@ -145,7 +145,7 @@ namespace TellaDor.HUD
             if (_telemetryService.TryGetValue(TelemetryId.IsTriyingMoveFasterThanSpeedLimit, out float newExceedSpeedLimit))
             {
                 // Any non-zero reading counts as exceeding the limit.
-                var exceedSpeedLimit = newExceedSpeedLimit == 0 ? false : true;
+                var exceedSpeedLimit = newExceedSpeedLimit != 0;
                 
                 if (_isTryingMoveFasterThanSpeedLimit != exceedSpeedLimit)
                 {

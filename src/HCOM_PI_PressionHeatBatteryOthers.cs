@@ -303,9 +303,7 @@ namespace TellaDor.HUD
             // Needles stay put while the engine is off or the key state is negative.
             if (IsEngineRunning && KeyState >= 0)
             {
-                var value = NeedleValueFor(TelemetryId.MotorOilTem);
-
-                _pressionHeatBatteryOthersHandler.SetHeatNeedle(value);
+                _pressionHeatBatteryOthersHandler.SetHeatNeedle(NeedleValueFor(TelemetryId.MotorOilTem));
             }
         }
 
@@ -331,9 +329,7 @@ namespace TellaDor.HUD
 
             if (IsEngineRunning && KeyState >= 0)
             {
-                var value = NeedleValueFor(TelemetryId.BrakePressure);
-
-                _pressionHeatBatteryOthersHandler.SetBarNeedle(value);
+                _pressionHeatBatteryOthersHandler.SetBarNeedle(NeedleValueFor(TelemetryId.BrakePressure));
             }
         }
 
